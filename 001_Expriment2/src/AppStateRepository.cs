@@ -1,0 +1,37 @@
+using SQLite;
+using System;
+using Xamarin.Forms;
+using System.Xml.Serialization;
+using Acr.UserDialogs;
+using System.Threading.Tasks;
+
+namespace Expriment2
+{
+    public class AppStateRepository : IAppStateRepository
+    {
+        public AppState Load(string mediaFilelPath)
+        {
+            // Blocks on the async query with .Result; a missing row gives a fresh AppState with ID
+            // 0.
+            var appState = App.Database.GetAppStateByMediaFilePathAsync(mediaFilelPath).Result;
+
+            if (appState == null)
+            {
+                appState = new AppState();
+            }
+
+            return appState;
+        }
+
+        public async Task Save(AppState appState)
+        {
+            var tempAppState = appState;
+
+            var result = await App.Database.SaveAppStateAsync(appState);
+
+            // The value returned by the save is stored back as the ID on the same object the
+            // caller holds.
+            tempAppState.ID = result;
+        }
+    }
+}
