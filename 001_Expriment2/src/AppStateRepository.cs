@@ -2,7 +2,6 @@ using SQLite;
 using System;
 using Xamarin.Forms;
 using System.Xml.Serialization;
-using Acr.UserDialogs;
 using System.Threading.Tasks;
 
 namespace Expriment2

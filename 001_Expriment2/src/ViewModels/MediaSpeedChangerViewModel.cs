@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TimeSpan = System.TimeSpan;
-using Expriment2.Controls;
 using Expriment2.Messaging;
 using Expriment2.Operations;
 using Expriment2.ViewModels.Base;

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Expriment2.ViewModels;
 using Expriment2.Views;
-using Expriment2.Models;
 using Expriment2.ViewModels.Base;
 
 namespace Expriment2.Views

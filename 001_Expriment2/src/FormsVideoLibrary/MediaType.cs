@@ -1,0 +1,9 @@
+namespace FormsVideoLibrary
+{
+    public enum MediaType
+    {
+        Audio,
+        Video,
+        Other
+    }
+}

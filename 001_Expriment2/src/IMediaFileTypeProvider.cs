@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Expriment2
+{
+    public interface IMediaFileTypeProvider
+    {
+        List<string> GetValidTypes();
+
+        MediaType GetMediaType(string fileName);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Expriment2
+{
+    public interface ISeekProvider
+    {
+        TimeSpan GetPosition();
+
+        void SetPosition(TimeSpan position);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Expriment2
+{
+    public enum MediaType
+    {
+        Audio,
+        Video,
+        Other
+    }
+}

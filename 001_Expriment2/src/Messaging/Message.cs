@@ -1,0 +1,9 @@
+namespace Expriment2.Messaging
+{
+    public enum Message
+    {
+        Sleep,
+        PickFile,
+        PickMediaError
+    }
+}

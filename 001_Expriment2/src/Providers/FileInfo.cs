@@ -1,0 +1,9 @@
+namespace Expriment2.Providers
+{
+    public class FileInfo
+    {
+        public string FilePath { get; set; }
+
+        public string FileName { get; set; }
+    }
+}

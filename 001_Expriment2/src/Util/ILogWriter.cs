@@ -1,0 +1,9 @@
+using System;
+
+namespace Util
+{
+    public interface ILogWriter
+    {
+        void LogError(string message, Exception exception);
+    }
+}
