@@ -47,7 +47,7 @@ namespace Expriment2.Droid
 			var surfaceLayoutParameters = surfaceView.LayoutParameters;
 
 			// Fits the video inside the window. Example: a 1000x500 window with 1920x1080 video
-			// gives ratioH 0.52 and ratioV 0.46, so the size becomes 1000 by 562.
+			// gives ratioH 0.52 and ratioV 0.46, so the size becomes 888 by 500.
 			if (ratioH > ratioV)
 			{
 				surfaceLayoutParameters.Width = (int)(winHeight * ratioVideo);

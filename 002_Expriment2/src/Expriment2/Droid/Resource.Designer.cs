@@ -3,11 +3,31 @@
 namespace Expriment2.Droid {
     
     
+    /// <summary>
+    ///  AUTO-GENERATED CLASS - DO NOT EDIT
+    /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.1.0.5")]
     public partial class Resource {
         
         static Resource() {
             global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+        }
+
+        private Resource()
+        {
+        }
+        
+        public partial class Style
+        {
+            
+            static Style()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Style()
+            {
+            }
         }
     }
 }

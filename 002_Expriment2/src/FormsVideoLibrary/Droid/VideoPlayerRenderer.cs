@@ -14,6 +14,7 @@ using Android.Net;
 using Util;
 using Expriment2.Droid;
 
+[assembly: ExportRenderer(typeof(FormsVideoLibrary.VideoPlayer), typeof(FormsVideoLibrary.Droid.VideoPlayerRenderer))]
 namespace FormsVideoLibrary.Droid
 {
 	/// <summary>
@@ -55,6 +56,7 @@ namespace FormsVideoLibrary.Droid
 					// Playback setup waits for the surface callbacks, because the player needs a
 					// display holder before it can show frames.
 					holder.AddCallback(this);
+					_surfaceView.ViewTreeObserver.AddOnPreDrawListener(this);
 
 					var relativeLayout = CreateLayoutRelative(_surfaceView);					
 
@@ -186,9 +188,8 @@ namespace FormsVideoLibrary.Droid
 		{
 			try
 			{
-				// If Speed is an integer type this divides as integers, so 150 gives 1 rather than
-				// 1.5.
-				float playBackSpeed = Element.Speed / 100;
+				// Speed is held as a percentage: 100 gives 1.0, 150 gives 1.5.
+				float playBackSpeed = (float)Element.Speed / 100;
 				var playbackParams = new PlaybackParams();
 				playbackParams.SetSpeed(playBackSpeed);
 				// The current pitch is copied in, so changing the speed does not reset the pitch.
@@ -277,6 +278,11 @@ namespace FormsVideoLibrary.Droid
 					SetSpeed();
 					SetPitch();
 					UpdateCurrentMediaType();
+
+					if (_aspect.OrigWidth > 0)
+					{
+						_aspect.SetAspectFixed(_surfaceView, _mediaPlayer);
+					}
 
 					_mediaPlayer.Looping = true;
 
@@ -407,6 +413,11 @@ namespace FormsVideoLibrary.Droid
 			// A new display is attached on each change, because the holder can change after the
 			// surface is recreated.
 			_mediaPlayer.SetDisplay(holder);
+
+			if (isPrepared)
+			{
+				_aspect.SetAspectFixed(_surfaceView, _mediaPlayer);
+			}
 		}
 
 		/// <summary>
