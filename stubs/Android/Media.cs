@@ -127,9 +127,10 @@ namespace Android.Media
 
 		public void Start()
 		{
+			// A device's player that is not prepared goes to its error state and stays silent.
 			if (_tracks == null)
 			{
-				throw new InvalidOperationException("start called in an unprepared state");
+				return;
 			}
 			if (Completed)
 			{

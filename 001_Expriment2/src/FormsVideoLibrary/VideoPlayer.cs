@@ -43,11 +43,14 @@ namespace FormsVideoLibrary
         }
 
         public static readonly BindableProperty SpeedProperty =
-            BindableProperty.Create(nameof(Speed), typeof(double), typeof(VideoPlayer), 100.0);
+            BindableProperty.Create(nameof(Speed), typeof(float), typeof(VideoPlayer), 100f);
 
-        public double Speed
+        /// <summary>
+        /// A float, so that the renderer's division by 100 keeps its fraction.
+        /// </summary>
+        public float Speed
         {
-            get { return (double)GetValue(SpeedProperty); }
+            get { return (float)GetValue(SpeedProperty); }
             set { SetValue(SpeedProperty, value); }
         }
 

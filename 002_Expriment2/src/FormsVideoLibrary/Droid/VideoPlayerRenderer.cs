@@ -188,8 +188,9 @@ namespace FormsVideoLibrary.Droid
 		{
 			try
 			{
-				// Speed is held as a percentage: 100 gives 1.0, 150 gives 1.5.
-				float playBackSpeed = (float)Element.Speed / 100;
+				// If Speed is an integer type this divides as integers, so 150 gives 1 rather than
+				// 1.5.
+				float playBackSpeed = Element.Speed / 100;
 				var playbackParams = new PlaybackParams();
 				playbackParams.SetSpeed(playBackSpeed);
 				// The current pitch is copied in, so changing the speed does not reset the pitch.
