@@ -22,7 +22,11 @@ namespace Expriment2.Operations
         /// </summary>
         public bool TryLoad(string mediaFilePath, MediaSpeedChangerViewModel viewModel)
         {
-            var appState = _appStateRepository.Load(mediaFilePath);
+            return Apply(_appStateRepository.Load(mediaFilePath), viewModel);
+        }
+
+        private static bool Apply(AppState appState, MediaSpeedChangerViewModel viewModel)
+        {
             if (appState.ID == 0)
             {
                 return false;
@@ -73,9 +77,10 @@ namespace Expriment2.Operations
                 return false;
             }
 
+            var appState = _appStateRepository.Load(mediaFilePath);
             viewModel.MediaSource = mediaFilePath;
-            viewModel.MediaTitle = _appStateRepository.Load(mediaFilePath).MediaFileName;
-            return TryLoad(mediaFilePath, viewModel);
+            viewModel.MediaTitle = appState.MediaFileName;
+            return Apply(appState, viewModel);
         }
     }
 }
