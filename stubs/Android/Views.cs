@@ -75,7 +75,11 @@ namespace Android.Views
 			public MotionEvent Event { get; set; }
 		}
 
-		public event EventHandler<TouchEventArgs> Touch;
+		public event EventHandler<TouchEventArgs> Touch
+		{
+			add { }
+			remove { }
+		}
 
 		public Context Context { get; }
 		public int Id { get; set; }
@@ -100,11 +104,6 @@ namespace Android.Views
 
 		public void SetWillNotDraw(bool willNotDraw)
 		{
-		}
-
-		internal void SendTouch(MotionEventActions action)
-		{
-			Touch?.Invoke(this, new TouchEventArgs { Event = new MotionEvent { Action = action } });
 		}
 
 		public void Dispose()
@@ -235,7 +234,6 @@ namespace Android.Widget
 		}
 
 		public IMediaPlayerControl Player { get; private set; }
-		public View Anchor { get; private set; }
 		public bool IsShowing { get; private set; }
 
 		public void SetMediaPlayer(IMediaPlayerControl player)
@@ -245,7 +243,6 @@ namespace Android.Widget
 
 		public void SetAnchorView(View view)
 		{
-			Anchor = view;
 		}
 
 		public void Show()

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Expriment2.Tests
@@ -188,7 +189,7 @@ namespace Expriment2.Tests
         }
 
         [Fact]
-        public void AnErrorInTheRendererIsReportedToRollbar()
+        public async Task AnErrorInTheRendererIsReportedToRollbar()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -206,8 +207,8 @@ namespace Expriment2.Tests
 
                 phone.Run(Library, phone.Wav(3), "wait 2");
 
-                Assert.True(report.Wait(TimeSpan.FromSeconds(10)));
-                var body = new StreamReader(report.Result.Request.InputStream).ReadToEnd();
+                var request = (await report.WaitAsync(TimeSpan.FromSeconds(10))).Request;
+                var body = await new StreamReader(request.InputStream).ReadToEndAsync();
                 Assert.Contains("test-token", body);
                 Assert.Contains("Error getting media type for", body);
             }

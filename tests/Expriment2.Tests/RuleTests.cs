@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Media;
 using Android.Views;
@@ -74,7 +75,7 @@ namespace Expriment2.Tests
         }
 
         [Fact]
-        public void AnAppStateIsSavedAndFoundAgainByItsFile()
+        public async Task AnAppStateIsSavedAndFoundAgainByItsFile()
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db3");
             try
@@ -82,13 +83,13 @@ namespace Expriment2.Tests
                 var database = new AppDatabase(path);
                 var appState = new AppState { MediaFilePath = "/music/a.wav", Speed = 150, Position = TimeSpan.FromSeconds(3) };
 
-                var id = database.SaveAppStateAsync(appState).Result;
+                var id = await database.SaveAppStateAsync(appState);
                 appState.Speed = 80;
-                Assert.Equal(id, database.SaveAppStateAsync(appState).Result);
+                Assert.Equal(id, await database.SaveAppStateAsync(appState));
 
-                var saved = new AppDatabase(path).GetAppStateByMediaFilePathAsync("/music/a.wav").Result;
+                var saved = await new AppDatabase(path).GetAppStateByMediaFilePathAsync("/music/a.wav");
                 Assert.Equal((id, 80, TimeSpan.FromSeconds(3)), (saved.ID, saved.Speed, saved.Position));
-                Assert.Null(database.GetAppStateByMediaFilePathAsync("/music/b.wav").Result);
+                Assert.Null(await database.GetAppStateByMediaFilePathAsync("/music/b.wav"));
             }
             finally
             {
