@@ -250,7 +250,9 @@ namespace StandIn
 				var state = player == null ? "no media" : $"{System.IO.Path.GetFileName(player.Path)} {(player.IsPlaying ? "playing" : "paused")} "
 					+ $"{TimeSpan.FromMilliseconds(player.CurrentPosition):mm\\:ss\\.f} / {TimeSpan.FromMilliseconds(player.Duration):mm\\:ss\\.f} "
 					+ $"speed {player.PlaybackParams.Speed:0.00} pitch {player.PlaybackParams.Pitch:0.00}";
-				screen.AppendLine($"player: {state} surface {surface.Width}x{surface.Height}");
+				// A player shows its frames only on the surface that it is given as its display.
+				var display = player == null || player.Display == surface.Holder ? "" : " (not its display)";
+				screen.AppendLine($"player: {state} surface {surface.Width}x{surface.Height}{display}");
 			}
 			foreach (var child in (view as ViewGroup)?.Children ?? new View[0])
 			{

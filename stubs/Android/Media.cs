@@ -58,6 +58,7 @@ namespace Android.Media
 		}
 
 		internal string Path { get; private set; }
+		internal ISurfaceHolder Display { get; private set; }
 		public bool Looping { get; set; }
 		public int Duration { get; private set; }
 		public int VideoWidth { get; private set; }
@@ -121,6 +122,7 @@ namespace Android.Media
 
 		public void SetDisplay(ISurfaceHolder holder)
 		{
+			Display = holder;
 		}
 
 		public void Start()

@@ -138,7 +138,13 @@ namespace Android.Views
 
 	public interface ISurfaceHolder
 	{
+		Surface Surface { get; }
 		void AddCallback(ISurfaceHolderCallback callback);
+	}
+
+	public class Surface
+	{
+		public bool IsValid { get; internal set; }
 	}
 
 	public interface ISurfaceHolderCallback
@@ -153,6 +159,8 @@ namespace Android.Views
 		class SurfaceHolder : ISurfaceHolder
 		{
 			internal readonly List<ISurfaceHolderCallback> Callbacks = new List<ISurfaceHolderCallback>();
+
+			public Surface Surface { get; } = new Surface();
 
 			public void AddCallback(ISurfaceHolderCallback callback)
 			{
@@ -172,6 +180,7 @@ namespace Android.Views
 		internal void Attach()
 		{
 			var callbacks = ((SurfaceHolder)Holder).Callbacks.ToList();
+			Holder.Surface.IsValid = true;
 			callbacks.ForEach(c => c.SurfaceCreated(Holder));
 			callbacks.ForEach(c => c.SurfaceChanged(Holder, Graphics.Format.Rgb565, Width, Height));
 			ViewTreeObserver.PreDrawListeners.ToList().ForEach(l => l.OnPreDraw());
@@ -249,6 +258,11 @@ namespace Android.Widget
 		{
 			IsShowing = true;
 			StandIn.Device.Controllers.Add(this);
+		}
+
+		public void Hide()
+		{
+			IsShowing = false;
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace Expriment2.Tests
         {
             using (var phone = new Phone())
             {
-                var screens = phone.Run(Library, phone.Wav(3), "wait 1", Transport, "wait 0.5", Transport)
+                var screens = phone.Run(Library, phone.Wav(3), "wait 1", Transport, "wait 0.5", "slide 1 2", Transport)
                     .Where(s => s.Contains("player: tone.wav")).Select(s => (Screen: s, Player: Phone.Player(s))).ToArray();
 
                 Assert.Equal(3.0, screens[0].Player.Duration);
@@ -73,8 +73,10 @@ namespace Expriment2.Tests
                 Assert.True(screens[1].Player.Position >= screens[0].Player.Position + 1);
                 Assert.Equal("paused", screens[2].Player.State);
                 Assert.Equal(screens[2].Player.Position, screens[3].Player.Position);
-                Assert.Equal("playing", screens[4].Player.State);
-                Assert.Contains("[13] pause", screens[4].Screen);
+                // Seeking while paused moves the position and keeps the player paused.
+                Assert.Equal(("paused", 2.0), (screens[4].Player.State, screens[4].Player.Position));
+                Assert.Equal("playing", screens[5].Player.State);
+                Assert.Contains("[13] pause", screens[5].Screen);
             }
         }
 
@@ -86,6 +88,7 @@ namespace Expriment2.Tests
                 var screen = phone.Run(Library, Path.Combine(AppContext.BaseDirectory, "data", "wide.mp4")).Last();
 
                 Assert.Equal("888x500", Phone.Player(screen).Surface);
+                Assert.DoesNotContain("not its display", screen);
                 Assert.DoesNotContain("image:", screen);
             }
         }

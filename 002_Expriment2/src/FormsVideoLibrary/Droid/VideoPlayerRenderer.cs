@@ -23,8 +23,8 @@ namespace FormsVideoLibrary.Droid
 	public class VideoPlayerRenderer : ViewRenderer<VideoPlayer, Android.Widget.RelativeLayout>, ISurfaceHolderCallback, MediaController.IMediaPlayerControl, ViewTreeObserver.IOnPreDrawListener
 	{
 		/// <summary>
-		/// Null until the surface is created; every relay below dereferences it, so commands
-		/// arriving earlier throw.
+		/// Null until the surface is created; play, pause and stop requests that arrive earlier
+		/// are dropped.
 		/// </summary>
 		MediaPlayer _mediaPlayer;
 		MediaController _mediaController;
@@ -93,14 +93,22 @@ namespace FormsVideoLibrary.Droid
 		}
 
 		/// <summary>
-		/// Only the status handler is detached here; the play, pause and stop handlers stay
-		/// attached to the element.
+		/// Detaches the element's handlers and releases the media player.
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
 			if (Element != null)
 			{
 				Element.UpdateStatus -= OnUpdateStatus;
+				Element.PlayRequested -= OnPlayRequested;
+				Element.PauseRequested -= OnPauseRequested;
+				Element.StopRequested -= OnStopRequested;
+			}
+
+			if (_mediaPlayer != null)
+			{
+				DestroyMediaPlayer();
+				_mediaPlayer = null;
 			}
 
 			base.Dispose(disposing);
@@ -148,11 +156,14 @@ namespace FormsVideoLibrary.Droid
 				// triggering a seek on every status tick.
 				if (Math.Abs(_mediaPlayer.CurrentPosition - Element.Position.TotalMilliseconds) > 50)
 				{
-					// The player is paused around the seek and then started again, so setting a
-					// position always resumes playback, even if it was paused.
+					// The player is paused around the seek and started again only if it was playing.
+					bool wasPlaying = _mediaPlayer.IsPlaying;
 					_mediaPlayer.Pause();
 					_mediaPlayer.SeekTo((int)Element.Position.TotalMilliseconds);
-					_mediaPlayer.Start();
+					if (wasPlaying)
+					{
+						_mediaPlayer.Start();
+					}
 				}
 			}
 			catch (Exception e)
@@ -225,9 +236,9 @@ namespace FormsVideoLibrary.Droid
 		{
 			if (_mediaController != null)
 			{
-				// Detaching the player first stops the old controller from calling back into this
-				// renderer.
-				_mediaController.SetMediaPlayer(null);
+				// Hiding the old controller stops it calling back into this renderer; once anchored,
+				// it cannot be given a null player.
+				_mediaController.Hide();
 				_mediaController = null;
 			}
 		}
@@ -263,6 +274,11 @@ namespace FormsVideoLibrary.Droid
 					// A fresh player is needed for every source, because a player that already has
 					// a data source cannot accept another one without a reset.
 					ResetMediaPlayer();	
+					// The new player shows frames only once it is given a live surface.
+					if (_surfaceView.Holder.Surface.IsValid)
+					{
+						_mediaPlayer.SetDisplay(_surfaceView.Holder);
+					}
 					_mediaPlayer.SetDataSource(Context, Android.Net.Uri.Parse(Element.Dick));
 					// Prepare blocks until the media is ready, so a linked source holds up the
 					// calling thread for the whole load.
@@ -298,7 +314,7 @@ namespace FormsVideoLibrary.Droid
 				}
 				catch (Exception e)
 				{
-
+					_log.LogError("Error setting source " + Element.Dick, e);
 				}
 			}
 		}
@@ -371,7 +387,7 @@ namespace FormsVideoLibrary.Droid
 		/// <param name="args"></param>
 		private void OnPlayRequested(object sender, EventArgs args)
 		{
-			_mediaPlayer.Start();
+			_mediaPlayer?.Start();
 		}
 
 		/// <summary>
@@ -381,7 +397,7 @@ namespace FormsVideoLibrary.Droid
 		/// <param name="args"></param>
 		private void OnPauseRequested(object sender, EventArgs args)
 		{
-			_mediaPlayer.Pause();
+			_mediaPlayer?.Pause();
 		}
 
 		/// <summary>
@@ -391,7 +407,12 @@ namespace FormsVideoLibrary.Droid
 		/// <param name="args"></param>
 		private void OnStopRequested(object sender, EventArgs args)
 		{
-			_mediaPlayer.Stop();
+			if (_mediaPlayer != null)
+			{
+				_mediaPlayer.Stop();
+				// A stopped player must be prepared again before it can start.
+				_mediaPlayer.Prepare();
+			}
 		}
 
 		/// <summary>
