@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace FormsVideoLibrary
 {
     /// <summary>
-    /// A media player view; the platform renderer plays Dick, the source, at Speed and Pitch
+    /// A media player view; the platform renderer plays Source at Speed and Pitch
     /// (percent, 100 unchanged) and reports status, duration, type and position.
     /// </summary>
     public class VideoPlayer : View, IVideoPlayerController
@@ -33,13 +33,13 @@ namespace FormsVideoLibrary
             set { SetValue(AreTransportControlsEnabledProperty, value); }
         }
 
-        public static readonly BindableProperty DickProperty =
-            BindableProperty.Create(nameof(Dick), typeof(string), typeof(VideoPlayer), null);
+        public static readonly BindableProperty SourceProperty =
+            BindableProperty.Create(nameof(Source), typeof(string), typeof(VideoPlayer), null);
 
-        public string Dick
+        public string Source
         {
-            get { return (string)GetValue(DickProperty); }
-            set { SetValue(DickProperty, value); }
+            get { return (string)GetValue(SourceProperty); }
+            set { SetValue(SourceProperty, value); }
         }
 
         public static readonly BindableProperty SpeedProperty =

@@ -127,7 +127,7 @@ namespace FormsVideoLibrary.Droid
 			{
 				SetAreTransportControlsEnabled();
 			}
-			else if (args.PropertyName == VideoPlayer.DickProperty.PropertyName)
+			else if (args.PropertyName == VideoPlayer.SourceProperty.PropertyName)
 			{
 				SetSource();
 			}
@@ -267,7 +267,7 @@ namespace FormsVideoLibrary.Droid
 			// Cleared first so status reports NotReady while a new source loads or if it fails.
 			isPrepared = false;
 
-			if (!string.IsNullOrWhiteSpace(Element.Dick))
+			if (!string.IsNullOrWhiteSpace(Element.Source))
 			{
 				try
 				{
@@ -279,7 +279,7 @@ namespace FormsVideoLibrary.Droid
 					{
 						_mediaPlayer.SetDisplay(_surfaceView.Holder);
 					}
-					_mediaPlayer.SetDataSource(Context, Android.Net.Uri.Parse(Element.Dick));
+					_mediaPlayer.SetDataSource(Context, Android.Net.Uri.Parse(Element.Source));
 					// Prepare blocks until the media is ready, so a linked source holds up the
 					// calling thread for the whole load.
 					_mediaPlayer.Prepare();
@@ -314,7 +314,7 @@ namespace FormsVideoLibrary.Droid
 				}
 				catch (Exception e)
 				{
-					_log.LogError("Error setting source " + Element.Dick, e);
+					_log.LogError("Error setting source " + Element.Source, e);
 				}
 			}
 		}
@@ -506,7 +506,7 @@ namespace FormsVideoLibrary.Droid
 			{
 				// The source string and device details go into the log to identify failures that
 				// only happen on some devices.
-				_log.LogError("Error getting media type for " + Element.Dick + " " + DeviceDetails(), e);
+				_log.LogError("Error getting media type for " + Element.Source + " " + DeviceDetails(), e);
 			}
 		}
 
@@ -655,7 +655,7 @@ namespace FormsVideoLibrary.Droid
 		{
 			// The size is captured only once a source is set and no height has been recorded yet;
 			// if SurfaceChanged has already set it, it is kept.
-			if (_aspect.OrigHeight == 0 && !string.IsNullOrEmpty(Element.Dick))
+			if (_aspect.OrigHeight == 0 && !string.IsNullOrEmpty(Element.Source))
 			{
 				_aspect.OrigHeight = _surfaceView.Height;
 				_aspect.OrigWidth = _surfaceView.Width;
