@@ -8,11 +8,11 @@ namespace Expriment2
 {
     public class AppStateRepository : IAppStateRepository
     {
-        public AppState Load(string mediaFilelPath)
+        public AppState Load(string mediaFilePath)
         {
             // Blocks on the async query with .Result; a missing row gives a fresh AppState with ID
             // 0.
-            var appState = App.Database.GetAppStateByMediaFilePathAsync(mediaFilelPath).Result;
+            var appState = App.Database.GetAppStateByMediaFilePathAsync(mediaFilePath).Result;
 
             if (appState == null)
             {

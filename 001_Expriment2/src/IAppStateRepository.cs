@@ -4,7 +4,7 @@ namespace Expriment2
 {
     public interface IAppStateRepository
     {
-        AppState Load(string mediaFilelPath);
+        AppState Load(string mediaFilePath);
 
         Task Save(AppState appState);
     }

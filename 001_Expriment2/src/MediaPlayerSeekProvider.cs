@@ -5,7 +5,7 @@ namespace Expriment2
 {
     public class MediaPlayerSeekProvider : ISeekProvider
     {
-        VideoPlayer _videoPLayer;
+        VideoPlayer _videoPlayer;
 
         /// <summary>
         /// Adapts the player's Position property to ISeekProvider, letting looping read and seek
@@ -13,17 +13,17 @@ namespace Expriment2
         /// </summary>
         public MediaPlayerSeekProvider(VideoPlayer videoPlayer)
         {
-            _videoPLayer = videoPlayer;
+            _videoPlayer = videoPlayer;
         }
 
         public TimeSpan GetPosition()
         {
-            return _videoPLayer.Position;
+            return _videoPlayer.Position;
         }
 
         public void SetPosition(TimeSpan position)
         {
-            _videoPLayer.Position = position;
+            _videoPlayer.Position = position;
         }
 
     }
