@@ -24,13 +24,9 @@ namespace Expriment2
 
         public async Task Save(AppState appState)
         {
-            var tempAppState = appState;
-
-            var result = await App.Database.SaveAppStateAsync(appState);
-
             // The value returned by the save is stored back as the ID on the same object the
             // caller holds.
-            tempAppState.ID = result;
+            appState.ID = await App.Database.SaveAppStateAsync(appState);
         }
     }
 }

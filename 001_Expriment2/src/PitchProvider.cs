@@ -18,21 +18,20 @@ namespace Expriment2
         public static double PercentToSemitone(double percent)
         {
             double semitone = 0;
-            double p = Convert.ToDouble(percent);
 
-            if (p == 100)
+            if (percent == 100)
             {
                 semitone = 0;
             } else
-            if (p > 100)
+            if (percent > 100)
             {
-                semitone = Math.Log(p / 100, PITCH_UP);
+                semitone = Math.Log(percent / 100, PITCH_UP);
             } else 
-            if (p < 100)
+            if (percent < 100)
             {
                 // Log in base PITCH_DOWN comes out positive below 100, so it is negated to give a
                 // negative count.
-                semitone = Math.Log(p / 100, PITCH_DOWN) * -1;
+                semitone = Math.Log(percent / 100, PITCH_DOWN) * -1;
             }
 
             return semitone;

@@ -199,8 +199,7 @@ namespace FormsVideoLibrary.Droid
 		{
 			try
 			{
-				// If Speed is an integer type this divides as integers, so 150 gives 1 rather than
-				// 1.5.
+				// Speed is a float percentage, so 150 gives 1.5.
 				float playBackSpeed = Element.Speed / 100;
 				var playbackParams = new PlaybackParams();
 				playbackParams.SetSpeed(playBackSpeed);
@@ -525,9 +524,7 @@ namespace FormsVideoLibrary.Droid
 			string manufacturer = Xamarin.Essentials.DeviceInfo.Manufacturer;
 			string versionString = Xamarin.Essentials.DeviceInfo.VersionString;
 
-			string ret = $"Android details: {model} {manufacturer} {versionString}";
-
-			return ret;
+			return $"Android details: {model} {manufacturer} {versionString}";
 		}
 
 		#region media player controls
